@@ -1,0 +1,7 @@
+namespace CalbeTia.ExecutionPolicies
+{
+    public interface IPolicyExecutorProvider
+    {
+        IPolicyExecutor GetExecutor(string schema, IExecutionPolicy policy);
+    }
+}

@@ -1,0 +1,7 @@
+namespace CalbeTia.ExecutionPolicies
+{
+    public interface IExecutionPolicy
+    {
+        string Id { get; }
+    }
+}

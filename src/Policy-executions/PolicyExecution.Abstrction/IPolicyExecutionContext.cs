@@ -1,0 +1,7 @@
+namespace CalbeTia.ExecutionPolicies
+{
+    public interface IPolicyExecutionContext
+    {
+        IExecutionPolicy Policy { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace CalbeTia.ExecutionPolicies
+{
+    public interface IPolicyExecutor
+    {
+        Task ExecuteAsync(IPolicyExecutionContext context);
+    }
+}
