@@ -9,13 +9,13 @@ namespace CalbeTia.ExecutionPolicies
     {
         private readonly IOptionsMonitor<PolicyExecutionOptions> _optsMonitor;
         private readonly IServiceProvider _sp;
-        private ConcurrentDictionary<string, IPolicyExecutor> _cache { get; set; } = new ConcurrentDictionary<string, IPolicyExecutor>();
+        private readonly ConcurrentDictionary<string, IPolicyExecutor> _cache = new ConcurrentDictionary<string, IPolicyExecutor>();
 
         public DefaultRoomAllocationPolicyExecutorProvider(IServiceProvider sp,
-            IOptionsMonitor<PolicyExecutionOptions> _optsMonitor)
+            IOptionsMonitor<PolicyExecutionOptions> optsMonitor)
         {
             _sp = sp;
-            this._optsMonitor = _optsMonitor;
+            _optsMonitor = optsMonitor;
         }
 
         public IPolicyExecutor GetExecutor(string schema, IExecutionPolicy policy)
